@@ -158,17 +158,16 @@ namespace GarleNia.ApplicationServices
                 Token = token?.Trim()
             });
 
+            // int.Parse throws on a null or non-numeric port before any value is saved.
+            var port = int.Parse(response.MessagingPort);
             // Guardar settings necesarios para el uso de mensajería del endpoint
             GetEndPointRuntimeSettings().MessagingEndPointUserName = response.MessagingUserName;
-            // Written one at a time; if a later step throws, earlier values stay set and the
-            // endpoint looks registered.
+            // Written one at a time, after the port has been parsed.
             GetEndPointRuntimeSettings().MessagingEndPointUserPassword = response.MessagingUserPassword;
             // Host and port feed the PropertyRegistrationSettings parameters used by later
             // property calls.
             GetEndPointRuntimeSettings().MessagingEndPointHost = response.MessagingHost;
-            // int.Parse throws on a null or non-numeric port after the user name and password are
-            // already saved.
-            GetEndPointRuntimeSettings().MessagingEndPointPort = int.Parse(response.MessagingPort);
+            GetEndPointRuntimeSettings().MessagingEndPointPort = port;
         }
 
         /// <summary>
