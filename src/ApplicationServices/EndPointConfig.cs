@@ -185,7 +185,7 @@ namespace GarleNia.ApplicationServices
             _endPointConfigContext.DoLifetimeJob(() =>
             {
                 // SET mode stores a single name/value pair per call.
-                var response = propService.RegisterProperty(
+                propService.RegisterProperty(
                         runtimeSettings.MessagingEndPointUserName,
                         new PropertyRegistrationRequest(
                             runtimeSettings.EndPointIdentifier,

@@ -84,7 +84,7 @@ namespace GarleNia.Model.Environments.Configs
             get { return _id; }
             // Null, empty or whitespace Ids are rejected, so every saved entity carries a
             // non-blank key.
-            set { if (string.IsNullOrWhiteSpace(value)) throw new ArgumentException("ID can't be null/blank/white spae"); ; _id = value; }
+            set { if (string.IsNullOrWhiteSpace(value)) throw new ArgumentException("ID can't be null/blank/white spae"); _id = value; }
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace GarleNia.Model.Environments.Configs
         public void Save()
         {
             // Buscar la configuración existente.
-            var existing = _configRepository.Find(Id);
+            _configRepository.Find(Id);
 
             // Generar entidad de configuración.
             var entity = ToOnPremisesEnvironmentSettings();
